@@ -6,6 +6,8 @@ using System.Drawing;
 
 using BlueDorvidor;
 
+namespace BlueScan;
+
 // --------------------------------------------------------------------------------
 // Class CDeviceResx
 //

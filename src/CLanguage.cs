@@ -102,6 +102,12 @@ public partial class CLanguage
 	private string code;
 	private string name;
 
+	/// <summary>A language by its code; its name is the language's own, from its culture.</summary>
+	public CLanguage( string languageCode) {
+		code = CCurrentLanguage.clear( languageCode);
+		name = new System.Globalization.CultureInfo( code).NativeName;
+	}
+
 	public string LanguageCode { get { return ( code); } }
 	public string LanguageName { get { return ( name); } }
 

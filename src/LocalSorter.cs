@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Windows.Forms;
 
 public class LocalSorter: AListviewSorter, IComparer
 {
@@ -8,6 +10,14 @@ public class LocalSorter: AListviewSorter, IComparer
 
 	public LocalSorter()
 	{
+	}
+
+	public virtual int Compare(object x, object y)
+	{
+		int col = ColNo;
+		int result = String.Compare(((ListViewItem)x).SubItems[col].Text, ((ListViewItem)y).SubItems[col].Text);
+
+		return (IsAscending) ? result : -result;
 	}
 
     protected override int ColCount()

@@ -32,6 +32,23 @@ namespace BlueScan {
 		private System.ComponentModel.BackgroundWorker PairWork;
 
 		//-------------------------------------------------------
+		unsafe public BTAuth_FORM(BTDevice * Device, bool Callback) {
+			localizedStrings = new ResourceManager("BlueScan.BlueScan", typeof(BTAuth_FORM).Assembly);
+			InitializeComponent();
+			dev = Device;
+			callback = Callback;
+
+			BTDeviceName * name = Module1.GetDeviceName(dev);
+			LblDevice.Text = (Module1.IsEmpty(name) ? localizedStrings.GetString("unnamed") : new string(Module1.GetChars(name)))
+				+ "\n" + Module1.BTAddress_ToString(Module1.BTDevice_GetAddress(dev));
+			ImgDevice.Image = CDeviceResx.resourceImage(CDeviceResx.CODImageName(Module1.BTDevice_GetClassOfDevice(dev)), false);
+
+			Page1(true);
+			Page2(false);
+			Page3(false, false);
+		}
+
+		//-------------------------------------------------------
 		unsafe public static bool AuthenticateDevice(IWin32Window hwnd, BTDevice * Device) {
 			BTAuth_FORM f = new BTAuth_FORM(Device, false);
 			bool result = (f.ShowDialog(hwnd) == DialogResult.OK);
@@ -319,6 +336,11 @@ namespace BlueScan {
 		}
 
 		//-------------------------------------------------------
+		unsafe private void PairWork_DoWork(object sender, DoWorkEventArgs e) {
+			e.Result = Module1.BTDevice_Authenticate(dev, (string) e.Argument);
+		}
+
+		//-------------------------------------------------------
 		private void PairWork_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
 			bool Success = (bool) e.Result;
 
@@ -334,6 +356,17 @@ namespace BlueScan {
 				LblFinal.Text = localizedStrings.GetString("PairFail");
 				BtnBack.Focus();
 			}
+		}
+
+		//-------------------------------------------------------
+		// Managed half of Dispose: the designer's components and the device image.
+		private void bex() {
+			if (components != null) components.Dispose();
+			if (ImgDevice.Image != null) ImgDevice.Image.Dispose();
+		}
+
+		// Unmanaged half: the device belongs to the caller, so nothing native is owned here.
+		private void bey() {
 		}
 
         //-------------------------------------------------------

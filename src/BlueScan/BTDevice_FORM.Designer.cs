@@ -8,7 +8,7 @@ namespace BlueScan
     using System.Windows.Forms;
     
     using System.Resources;
-    using std;
+    using BT = BlueDorvidor.Module1;
     using BlueDorvidor;
 
     public partial class BTDevice_FORM : Form

@@ -22,7 +22,7 @@ public partial class BTNetwork_FORM : Form
 
     private System.Resources.ResourceManager rm;
     /// <summary>
-    /// Both sorters are attached as `ListViewItemSorter` in the constructor, so `ColNo` and `isAsc`
+    /// Both sorters are attached as `ListViewItemSorter` in the constructor, so `ColNo` and `IsAscending`
     /// also drive the header sort arrow drawn by `SortIconHeaderLocal` and `SortIconHeaderRemote`.
     /// </summary>
     private LocalSorter LSort;
@@ -398,18 +398,18 @@ public partial class BTNetwork_FORM : Form
     }
 
     /// <summary>
-    /// Puts the sort arrow on the header of the sorter's current column, pointing by `isAsc`.
+    /// Puts the sort arrow on the header of the sorter's current column, pointing by `IsAscending`.
     /// </summary>
     private void SortIconHeaderLocal()
     {
         var sorter = this.LSort;
-        Module1.ListView_SetHeaderSortImage(this.ListLocal, sorter.ColNo, sorter.isAsc);
+        Module1.ListView_SetHeaderSortImage(this.ListLocal, sorter.ColNo, sorter.IsAscending);
     }
 
     private void SortIconHeaderRemote()
     {
         var sorter = this.RSort;
-        Module1.ListView_SetHeaderSortImage(this.ListRemote, sorter.ColNo, sorter.isAsc);
+        Module1.ListView_SetHeaderSortImage(this.ListRemote, sorter.ColNo, sorter.IsAscending);
     }
 
     /// <summary>
@@ -1350,5 +1350,148 @@ public partial class BTNetwork_FORM : Form
                 base.Dispose(false);
             }
         }
+    }
+
+    /// <summary>
+    /// Rebuilds the adapter list from the native list, then re-evaluates the chosen device and the
+    /// count.
+    /// </summary>
+    private unsafe void RefreshLocalDevices()
+    {
+        this.ListLocal.BeginUpdate();
+        this.ListLocal.Items.Clear();
+        var count = this.DevLoc != null ? Module1.NativeDeviceList_Count(this.DevLoc) : 0u;
+        for (var index = 0u; index < count; index++)
+        {
+            this.AddDeviceList(Module1.NativeDeviceList_Item(this.DevLoc, index));
+        }
+        this.ListLocal.EndUpdate();
+        this.CheckSelected();
+        this.setStatusCount();
+    }
+
+    private unsafe void RefreshRemoteDevices()
+    {
+        this.ListRemote.BeginUpdate();
+        this.ListRemote.Items.Clear();
+        var count = this.DevRem != null ? Module1.NativeRemoteDeviceList_Count(this.DevRem) : 0u;
+        for (var index = 0u; index < count; index++)
+        {
+            this.AddDeviceList(Module1.NativeRemoteDeviceList_Item(this.DevRem, index));
+        }
+        this.ListRemote.EndUpdate();
+        this.CheckSelected();
+        this.setStatusCount();
+    }
+
+    /// <summary>
+    /// Fills slots 0 to 2 with the name ("unnamed" when it has none), the address and the major
+    /// class in words, and keeps the device in the item's `Tag`. With a service, the state image
+    /// tells whether the device offers it.
+    /// </summary>
+    private unsafe ListViewItem NewLVI(string[] Columns, BTDevice* Device)
+    {
+        var name = Module1.GetDeviceName(Device);
+        var classOfDevice = Module1.BTDevice_GetClassOfDevice(Device);
+        Columns[0] = Module1.IsEmpty(name) ? this.rm.GetString("unnamed") : new string(Module1.GetChars(name));
+        Columns[1] = Module1.BTAddress_ToString(Module1.BTDevice_GetAddress(Device));
+        Columns[2] = this.rm.GetString(classOfDevice->Major.ToString());
+        var item = new ListViewItem(Columns, CDeviceResx.CODImageIndex(classOfDevice));
+        item.Tag = (IntPtr)Device;
+        if (this.service != null)
+        {
+            item.StateImageIndex = Module1.BTDevice_CheckService(Device, this.service) != 0u ? 1 : 0;
+        }
+        return item;
+    }
+
+    /// <summary>
+    /// The chosen device is the one selected in the list of the page shown, or none.
+    /// </summary>
+    private unsafe void CheckSelected()
+    {
+        var list = this.Pages.SelectedTab == this.PageLocal ? this.ListLocal : this.ListRemote;
+        this.Sel = list.SelectedItems.Count > 0 ? (BTDevice*)(IntPtr)list.SelectedItems[0].Tag : null;
+    }
+
+    /// <summary>
+    /// In Details view the connected, remembered and authenticated columns show the ON or OFF
+    /// image; every other cell draws normally.
+    /// </summary>
+    private unsafe void ListRemote_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
+    {
+        if (e.ColumnIndex < 3 || e.ColumnIndex > 5)
+        {
+            e.DrawDefault = true;
+            return;
+        }
+        var device = (BTRemoteDevice*)(IntPtr)e.Item.Tag;
+        var on = e.ColumnIndex == 3 ? Module1.IsConnected(device) : e.ColumnIndex == 4 ? Module1.IsRemembered(device) : Module1.IsAuthenticated(device);
+        var image = on ? this.img_y : this.img_n;
+        e.Graphics.FillRectangle(e.Item.Selected ? SystemBrushes.Highlight : SystemBrushes.Window, e.Bounds);
+        e.Graphics.DrawImage(image, e.Bounds.X + 3, e.Bounds.Y + (e.Bounds.Height - image.Height) / 2, image.Width, image.Height);
+        e.DrawDefault = false;
+    }
+
+    private unsafe void LocalWork_DoWork(object sender, DoWorkEventArgs e)
+    {
+        e.Result = Module1.NativeDeviceList_Refresh(this.DevLoc, this.err);
+    }
+
+    /// <summary>
+    /// The argument is the cache button's state: checked lists the known devices without an
+    /// inquiry.
+    /// </summary>
+    private unsafe void RemoteWork_DoWork(object sender, DoWorkEventArgs e)
+    {
+        e.Result = Module1.NativeRemoteDeviceList_Refresh(this.DevRem, this.err, (bool)e.Argument);
+    }
+
+    /// <summary>
+    /// Copies the device address as six hex pairs with colons.
+    /// </summary>
+    private unsafe void DeviceMenuCopyStr_Click(object sender, EventArgs e)
+    {
+        var selected = this.Sel;
+        if (selected != null)
+        {
+            this.setClipboard(Module1.BTAddress_ToString(Module1.BTDevice_GetAddress(selected)));
+        }
+    }
+
+    private void setClipboard(string text)
+    {
+        Clipboard.SetDataObject(text, true);
+    }
+
+    /// <summary>
+    /// Restores the window's size and position, each list's view and each sorter's column and
+    /// direction from REGISTRY_KEY; the size tracker saves its part again on close.
+    /// </summary>
+    private void OpenConfig()
+    {
+        var key = new BlueDorvidorGUI.CRegKeyBT(null, new string[] { REGISTRY_KEY });
+        new BlueShared.FormSizeTracker(this, key, true);
+        this.LSort = new LocalSorter(key.getDWord("LocalSortCol", 0), key.getDWord("LocalSortAsc", 1) != 0);
+        this.RSort = new RemoteSorter(key.getDWord("RemoteSortCol", 0), key.getDWord("RemoteSortAsc", 1) != 0);
+        this.ListLocal.ListViewItemSorter = this.LSort;
+        this.ListRemote.ListViewItemSorter = this.RSort;
+        this.ListLocal.Sort();
+        this.ListRemote.Sort();
+        this.ChangeViewLocal((View)key.getDWord("LocalView", (int)View.Details));
+        this.ChangeViewRemote((View)key.getDWord("RemoteView", (int)View.Details));
+        this.SortIconHeaderLocal();
+        this.SortIconHeaderRemote();
+    }
+
+    private void SaveConfig()
+    {
+        var key = new BlueDorvidorGUI.CRegKeyBT(null, new string[] { REGISTRY_KEY });
+        key.setDWord("LocalView", (int)this.ListLocal.View);
+        key.setDWord("RemoteView", (int)this.ListRemote.View);
+        key.setDWord("LocalSortCol", this.LSort.ColNo);
+        key.setDWord("LocalSortAsc", this.LSort.IsAscending ? 1 : 0);
+        key.setDWord("RemoteSortCol", this.RSort.ColNo);
+        key.setDWord("RemoteSortAsc", this.RSort.IsAscending ? 1 : 0);
     }
 }
