@@ -25,7 +25,8 @@ namespace BlueScan
 			CCurrentLanguage.parseArgs(args);
 			if (!CCurrentLanguage.isDefaultLanguage())
 				Thread.CurrentThread.CurrentUICulture = new CultureInfo(CCurrentLanguage.CurrentLanguage);
-			CLanguage.initialize(CultureInfo.InstalledUICulture.TwoLetterISOLanguageName);
+			CultureInfo system = CultureInfo.InstalledUICulture;
+			CLanguage.initialize(system.Name.Length > 0 ? system.TwoLetterISOLanguageName : system.Name);
 			return new BTNetwork_FORM(false, EDeviceType.Local | EDeviceType.Remote, null);
 		}
 	}
