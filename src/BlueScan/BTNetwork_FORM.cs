@@ -344,7 +344,7 @@ public partial class BTNetwork_FORM : Form
     /// <summary>
     /// The error buffer is destroyed and then freed in two calls. The lists and service are
     /// released by a single delete call each. Null fields, such as a service never supplied, are
-    /// skipped.
+    /// skipped, and each field is cleared once freed, so a second Dispose frees nothing twice.
     /// </summary>
     private unsafe void DeleteUnmanaged()
     {
@@ -353,21 +353,25 @@ public partial class BTNetwork_FORM : Form
         {
             Module1.ErrorBuffer_Destroy(errorBuffer);
             Module1.delete(errorBuffer);
+            this.err = null;
         }
         var localList = this.DevLoc;
         if (localList != null)
         {
             Module1.NativeDeviceList_Delete(localList, 1u);
+            this.DevLoc = null;
         }
         var remoteList = this.DevRem;
         if (remoteList != null)
         {
             Module1.NativeRemoteDeviceList_Delete(remoteList, 1u);
+            this.DevRem = null;
         }
         var ownService = this.service;
         if (ownService != null)
         {
             Module1.BTService_Delete(ownService, 1u);
+            this.service = null;
         }
     }
 
