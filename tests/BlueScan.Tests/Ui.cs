@@ -41,8 +41,11 @@ namespace BlueScan.Tests
 			Registry.CurrentUser.DeleteSubKeyTree(@"Software\Medieval\BlueScan", false);
 		}
 
+		/// <summary>Starts the program as a new process would: no language chosen yet.</summary>
 		public static BTNetwork_FORM Start(params string[] args)
 		{
+			typeof(CCurrentLanguage).GetField("lang", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.InvariantCulture;
 			BTNetwork_FORM form = Program.Start(args);
 			form.Show();
 			Pump(() => form.Visible);
@@ -59,7 +62,7 @@ namespace BlueScan.Tests
 		}
 
 		/// <summary>Raises a control's event as the user's action would, such as "DoubleClick".</summary>
-		public static void Raise(Control control, string on, EventArgs e)
+		public static void Raise(object control, string on, EventArgs e)
 		{
 			control.GetType().GetMethod("On" + on, Any).Invoke(control, new object[] { e });
 		}
