@@ -81,8 +81,33 @@ namespace BlueScan.Tests
 		/// <summary>Waits for the form's refresh workers to end, their completion handled.</summary>
 		public static void Idle(Form form)
 		{
-			string[] workers = form is BTDevice_FORM ? new[] { "ServWork" } : new[] { "LocalWork", "RemoteWork" };
+			string[] workers = form is BTDevice_FORM ? new[] { "ServWork" } : form is BTAuth_FORM ? new[] { "PairWork" } : new[] { "LocalWork", "RemoteWork" };
 			Pump(() => workers.All(w => !Get<System.ComponentModel.BackgroundWorker>(form, w).IsBusy));
+		}
+
+		/// <summary>Opens the details of a row of the main window's remote list, as the program
+		/// does, and shows them.</summary>
+		public static unsafe BTDevice_FORM Details(BTNetwork_FORM main, int row, BlueDorvidor.EDeviceInfo pages = BlueDorvidor.EDeviceInfo.All)
+		{
+			Get<ListView>(main, "ListRemote").Items[row].Selected = true;
+			BTDevice_FORM form = new BTDevice_FORM(main.SelectedDevice, pages);
+			form.Show();
+			return form;
+		}
+
+		/// <summary>Holds the stand-in stack busy, so a worker that asks it waits.</summary>
+		public static IDisposable HoldStack()
+		{
+			object gate = typeof(Stubs.BluetoothStack).GetField("gate", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			Monitor.Enter(gate);
+			return new Release(() => Monitor.Exit(gate));
+		}
+
+		sealed class Release : IDisposable
+		{
+			readonly Action action;
+			public Release(Action action) { this.action = action; }
+			public void Dispose() { action(); }
 		}
 
 		/// <summary>When a modal window that `match` takes shows, runs `act` on it once.</summary>
