@@ -158,7 +158,6 @@ namespace BlueScan
             new FormSizeTracker(this, key, true);
             SSort = new ServiceSorter(key.getDWord("ServSortCol", 0), key.getDWord("ServSortAsc", 1) != 0);
             ListServ.ListViewItemSorter = SSort;
-            ListServ.Sort();
             ChangeView((View)key.getDWord("ServView", (int)View.Details));
             SortIconHeaderServices();
         }

@@ -1480,8 +1480,6 @@ public partial class BTNetwork_FORM : Form
         this.RSort = new RemoteSorter(key.getDWord("RemoteSortCol", 0), key.getDWord("RemoteSortAsc", 1) != 0);
         this.ListLocal.ListViewItemSorter = this.LSort;
         this.ListRemote.ListViewItemSorter = this.RSort;
-        this.ListLocal.Sort();
-        this.ListRemote.Sort();
         this.ChangeViewLocal((View)key.getDWord("LocalView", (int)View.Details));
         this.ChangeViewRemote((View)key.getDWord("RemoteView", (int)View.Details));
         this.SortIconHeaderLocal();
