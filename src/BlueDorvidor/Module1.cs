@@ -469,8 +469,22 @@ namespace BlueDorvidor
 			return User32.SendMessageW((IntPtr)hwnd, msg, (IntPtr)wParam, (IntPtr)lParam);
 		}
 
+		/// <summary>Under Mono a Details list view loses its header when its handle is read before it
+		/// is shown, as on a tab page not yet shown; so until the handle exists, `send` waits for it.</summary>
+		private static bool Deferred(ListView list, Action send)
+		{
+			if (list.IsHandleCreated)
+				return false;
+			EventHandler created = null;
+			created = (s, e) => { list.HandleCreated -= created; send(); };
+			list.HandleCreated += created;
+			return true;
+		}
+
 		public static void Listview_DoubleBuffer(ListView list)
 		{
+			if (Deferred(list, () => Listview_DoubleBuffer(list)))
+				return;
 			SendMessageW((NativeWindowHandle*)list.Handle, LVM_SETEXTENDEDLISTVIEWSTYLE, (uint)LVS_EX_DOUBLEBUFFER, LVS_EX_DOUBLEBUFFER);
 		}
 
@@ -478,6 +492,8 @@ namespace BlueDorvidor
 		/// the other columns.</summary>
 		public static void ListView_SetHeaderSortImage(ListView list, int column, bool ascending)
 		{
+			if (Deferred(list, () => ListView_SetHeaderSortImage(list, column, ascending)))
+				return;
 			IntPtr header = User32.SendMessageW(list.Handle, LVM_GETHEADER, IntPtr.Zero, IntPtr.Zero);
 			if (header == IntPtr.Zero)
 				return;

@@ -82,6 +82,7 @@ namespace BlueScan.Tests
 			using (BTNetwork_FORM main = Start())
 			using (BTDevice_FORM form = Details(main, 1)) {
 				Assert.Equal("0 services", Get<ToolStripStatusLabel>(form, "StatusCount").Text);
+				Get<TabControl>(form, "Pages").SelectedTab = Get<TabPage>(form, "PageServ");
 				using (HoldStack()) {
 					Click(form, "ServRefresh");
 					Assert.False(Get<ToolStripButton>(form, "ServRefresh").Enabled);
@@ -133,14 +134,16 @@ namespace BlueScan.Tests
 		}
 
 		[Fact]
-		public void ServicesSortByPortAsANumberAndViewsCycle()
+		public void ServicesPageShowsItsHeaderAndSortsByPortAsANumberAndViewsCycle()
 		{
 			Radio("home.txt");
 			using (BTNetwork_FORM main = Start())
 			using (BTDevice_FORM form = Details(main, 1)) {
+				ListView services = Get<ListView>(form, "ListServ");
+				Get<TabControl>(form, "Pages").SelectedTab = Get<TabPage>(form, "PageServ");
+				Assert.True(HeaderShown(services));
 				Click(form, "ServRefresh");
 				Idle(form);
-				ListView services = Get<ListView>(form, "ListServ");
 				Raise(services, "ColumnClick", new ColumnClickEventArgs(3));
 				Assert.Equal(new[] { "9", "10", "12" }, Column(services, 3));
 				Raise(services, "ColumnClick", new ColumnClickEventArgs(3));
@@ -171,6 +174,7 @@ namespace BlueScan.Tests
 				Assert.StartsWith("Name\r\nAddress\r\nClass of device\r\n", copy("InfoMenuItemB"));
 				Assert.StartsWith("Nokia N95\r\n00:1E:3A:12:34:56\r\n", copy("InfoMenuItemC"));
 				Assert.Equal("Networking, Capturing, Object transfer, Telephony", copy("CapMenuItem1"));
+				Get<TabControl>(form, "Pages").SelectedTab = Get<TabPage>(form, "PageServ");
 				Click(form, "ServRefresh");
 				Idle(form);
 				Get<ListView>(form, "ListServ").Items[1].Selected = true;

@@ -163,6 +163,21 @@ namespace BlueScan.Tests
 		}
 
 		[Fact]
+		public void LocalListFirstShownShowsItsHeaderAndSortsByAddress()
+		{
+			Radio("two-radios.txt");
+			using (BTNetwork_FORM form = Start()) {
+				ListView local = Get<ListView>(form, "ListLocal");
+				Get<TabControl>(form, "Pages").SelectedTab = Get<TabPage>(form, "PageLocal");
+				Assert.True(HeaderShown(local));
+				Raise(local, "ColumnClick", new ColumnClickEventArgs(1));
+				Assert.Equal(new[] { "00:1A:7D:DA:71:13", "00:1A:7D:DA:71:14" }, Texts(local, 1));
+				Raise(local, "ColumnClick", new ColumnClickEventArgs(1));
+				Assert.Equal(new[] { "00:1A:7D:DA:71:14", "00:1A:7D:DA:71:13" }, Texts(local, 1));
+			}
+		}
+
+		[Fact]
 		public void ViewsCycleAndTileDropsTheLastColumn()
 		{
 			Radio("home.txt");

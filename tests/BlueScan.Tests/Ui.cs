@@ -78,6 +78,21 @@ namespace BlueScan.Tests
 			}
 		}
 
+		/// <summary>Lets the list paint, then tells whether the screen shows a header above its rows.</summary>
+		public static bool HeaderShown(ListView list)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(300);
+			while (DateTime.Now < end) {
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+			using (Bitmap pixel = new Bitmap(1, 1)) {
+				using (Graphics g = Graphics.FromImage(pixel))
+					g.CopyFromScreen(list.PointToScreen(new Point(5, 5)), Point.Empty, new Size(1, 1));
+				return pixel.GetPixel(0, 0).ToArgb() != list.BackColor.ToArgb();
+			}
+		}
+
 		/// <summary>Waits for the form's refresh workers to end, their completion handled.</summary>
 		public static void Idle(Form form)
 		{
