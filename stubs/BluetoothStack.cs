@@ -5,7 +5,7 @@
  *   radio   ADDRESS COD "name"
  *   device  ADDRESS COD "name" [pin=PIN] [remembered] [connected] [authenticated] [away]
  *           [seen=DATE] [used=DATE]
- *   service ADDRESS CLASS PROTOCOL PORT "name" "comment"
+ *   service ADDRESS CLASS PROTOCOL PORT "name" "comment"   (a device's or a radio's, always in reach)
  *   inquiry SECONDS
  * Its state lives for the run; a new file name is read anew. With no radio line every query fails.
  */
@@ -90,11 +90,13 @@ namespace Stubs
 			}
 		}
 
-		/// <summary>Asks the device for its services; a device out of range can't answer.</summary>
+		/// <summary>Asks the device or radio for its services; a device out of range can't answer.</summary>
 		public static Service[] Services(ulong address)
 		{
 			lock (gate) {
-				Reachable(address);
+				Load();
+				if (!radios.Any(r => r.Address == address))
+					Reachable(address);
 				return services.Where(s => s.Address == address).ToArray();
 			}
 		}

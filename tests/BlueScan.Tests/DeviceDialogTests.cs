@@ -104,6 +104,24 @@ namespace BlueScan.Tests
 		}
 
 		[Fact]
+		public void AdapterServicesAreTheOnesItsRadioOffers()
+		{
+			Radio("two-radios.txt");
+			using (BTNetwork_FORM main = Start()) {
+				Get<TabControl>(main, "Pages").SelectedTab = Get<TabPage>(main, "PageLocal");
+				Get<ListView>(main, "ListLocal").Items[1].Selected = true;
+				using (BTDevice_FORM form = new BTDevice_FORM(main.SelectedDevice, EDeviceInfo.All)) {
+					form.Show();
+					Click(form, "ServRefresh");
+					Idle(form);
+					Assert.Equal(new[] { "Headset Audio Gateway|Voice|RFCOMM|3" }, Get<ListView>(form, "ListServ").Items.Cast<ListViewItem>()
+						.Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))));
+					Assert.Equal("1 service", Get<ToolStripStatusLabel>(form, "StatusCount").Text);
+				}
+			}
+		}
+
+		[Fact]
 		public void UnreachableDeviceShowsTheErrorAndCacheKeepsWhatWasFoundBefore()
 		{
 			Radio("home.txt");
