@@ -15,6 +15,12 @@ namespace BlueScan.Tests
 			return list.Items.Cast<ListViewItem>().Select(i => i.SubItems[column].Text).ToArray();
 		}
 
+		/// <summary>Each row's texts joined by "|".</summary>
+		static IEnumerable<string> Rows(ListView list)
+		{
+			return list.Items.Cast<ListViewItem>().Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text)));
+		}
+
 		[Fact]
 		public void OpensFromDoubleClickAndDetailsButtonsForDevicesAndAdapters()
 		{
@@ -96,7 +102,7 @@ namespace BlueScan.Tests
 				Idle(form);
 				ListView services = Get<ListView>(form, "ListServ");
 				Assert.Equal(new[] { "Dial-up Networking|Modem|RFCOMM|12", "OBEX Object Push|Push vCards|RFCOMM|9", "Serial Port||RFCOMM|10" },
-					services.Items.Cast<ListViewItem>().Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))));
+					Rows(services));
 				Assert.Equal(new[] { 3, 6, 7 }, services.Items.Cast<ListViewItem>().Select(i => i.ImageIndex));   // modem, exchange, plug
 				Assert.Equal("3 services", Get<ToolStripStatusLabel>(form, "StatusCount").Text);
 				Assert.True(Get<ToolStripButton>(form, "ServRefresh").Enabled);
@@ -114,8 +120,7 @@ namespace BlueScan.Tests
 					form.Show();
 					Click(form, "ServRefresh");
 					Idle(form);
-					Assert.Equal(new[] { "Headset Audio Gateway|Voice|RFCOMM|3" }, Get<ListView>(form, "ListServ").Items.Cast<ListViewItem>()
-						.Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))));
+					Assert.Equal(new[] { "Headset Audio Gateway|Voice|RFCOMM|3" }, Rows(Get<ListView>(form, "ListServ")));
 					Assert.Equal("1 service", Get<ToolStripStatusLabel>(form, "StatusCount").Text);
 				}
 			}

@@ -82,10 +82,7 @@ namespace BlueScan.Tests
 		public static bool HeaderShown(ListView list)
 		{
 			DateTime end = DateTime.Now.AddMilliseconds(300);
-			while (DateTime.Now < end) {
-				Application.DoEvents();
-				Thread.Sleep(10);
-			}
+			Pump(() => DateTime.Now >= end);
 			using (Bitmap pixel = new Bitmap(1, 1)) {
 				using (Graphics g = Graphics.FromImage(pixel))
 					g.CopyFromScreen(list.PointToScreen(new Point(5, 5)), Point.Empty, new Size(1, 1));
