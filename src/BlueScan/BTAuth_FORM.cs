@@ -298,14 +298,14 @@ namespace BlueScan {
 				e.Graphics.DrawImage(img, PanDevice.Width - width, 0, width, height);
 			}
 
-			e.Graphics.DrawLine(SystemPens.ButtonShadow, 0, r.Height - 1, r.Width, r.Height - 1);
+			e.Graphics.DrawLine(SystemPens.ButtonShadow, 0, PanDevice.Height - 1, PanDevice.Width, PanDevice.Height - 1);
 		}
 
 		//-------------------------------------------------------
 		private void PanButtons_Paint(object sender, PaintEventArgs e) {
 			Rectangle r = e.ClipRectangle;
 			e.Graphics.FillRectangle(SystemBrushes.Control, r);
-			e.Graphics.DrawLine(SystemPens.ButtonShadow, 0, 0, r.Width, 0);
+			e.Graphics.DrawLine(SystemPens.ButtonShadow, 0, 0, PanButtons.Width, 0);
 		}
 
 		//-------------------------------------------------------

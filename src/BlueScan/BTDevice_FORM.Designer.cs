@@ -804,6 +804,7 @@ namespace BlueScan
             StrFormat.LineAlignment = StringAlignment.Center;
             text_brush = isSelected ? SystemBrushes.HighlightText : SystemBrushes.WindowText;
             e.Graphics.DrawString(e.SubItem.Text, e.Item.Font, text_brush, (RectangleF)rect, StrFormat);
+            StrFormat.Dispose();
 
             if ((e.ColumnIndex == 1) && ((e.ItemState & ListViewItemStates.Focused) != 0))
             {
@@ -822,6 +823,7 @@ namespace BlueScan
                 Dotted = new Pen(Color.FromArgb(255 - aColor.R, 255 - aColor.G, 255 - aColor.B)); //opposite color
                 Dotted.DashStyle = global::System.Drawing.Drawing2D.DashStyle.Dot;
                 e.Graphics.DrawRectangle(Dotted, rectX, rectY, rectW, rectH);
+                Dotted.Dispose();
 
             }
 
