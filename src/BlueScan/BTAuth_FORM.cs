@@ -360,20 +360,20 @@ namespace BlueScan {
 
 		//-------------------------------------------------------
 		// Managed half of Dispose: the designer's components and the device image.
-		private void bex() {
+		private void DisposeAll() {
 			if (components != null) components.Dispose();
 			if (ImgDevice.Image != null) ImgDevice.Image.Dispose();
 		}
 
 		// Unmanaged half: the device belongs to the caller, so nothing native is owned here.
-		private void bey() {
+		private void DisposeNative() {
 		}
 
         //-------------------------------------------------------
 		protected override void Dispose(bool disposing) {
 			if (disposing) {
 				try {
-					bex();
+					DisposeAll();
 				}
 				finally {
 					base.Dispose(true);
@@ -381,7 +381,7 @@ namespace BlueScan {
 			}
 			else {
 				try {
-					bey();
+					DisposeNative();
 				}
 				finally {
 					base.Dispose(false);

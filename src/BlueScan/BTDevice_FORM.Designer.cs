@@ -25,7 +25,7 @@ namespace BlueScan
         private Image img_n;
         private ServiceSorter SSort;
 
-        private EDeviceInfo  pag;
+        private EDeviceInfo  infoPages;
         private unsafe ErrorBuffer* err;
         private unsafe BTDevice* dev;
         private int type;
@@ -648,8 +648,8 @@ namespace BlueScan
 
         }
 
-        private bool hasDetails() { return (pag & EDeviceInfo.Details) == EDeviceInfo.Details; }
-        private bool hasServices() { return (pag & EDeviceInfo.Services) == EDeviceInfo.Services; }
+        private bool hasDetails() { return (infoPages & EDeviceInfo.Details) == EDeviceInfo.Details; }
+        private bool hasServices() { return (infoPages & EDeviceInfo.Services) == EDeviceInfo.Services; }
 
         private unsafe string DevName()
         {

@@ -24,7 +24,7 @@ namespace BlueScan
             {
                 rm = new ResourceManager("BlueScan.BlueScan", typeof(BTDevice_FORM).Assembly);
                 dev = Device;
-                pag = Info;
+                infoPages = Info;
                 type = (int)Module1.BTDevice_GetType(dev);
                 InitializeComponent();
                 if (!hasDetails())

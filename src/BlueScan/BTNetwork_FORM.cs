@@ -53,7 +53,7 @@ public partial class BTNetwork_FORM : Form
     /// <summary>
     /// Flag set tested by `hasLocal` and `hasRemote` to decide which tab pages stay in the dialog.
     /// </summary>
-    private EDeviceType wdt;
+    private EDeviceType deviceTypes;
     /// <summary>
     /// True puts the dialog in choosing mode: the Accept/Cancel toolbar is shown, and double-click
     /// accepts instead of opening details.
@@ -129,7 +129,7 @@ public partial class BTNetwork_FORM : Form
         // Taken first, outside the try, because the refresh handlers later ask this instance
         // whether an inquiry is already running.
         this.Net = Module1.BTNetwork_GetInstance();
-        this.wdt = DeviceType;
+        this.deviceTypes = DeviceType;
         this.choose = ChooseDevice;
         var constructed = false;
         try
@@ -386,19 +386,19 @@ public partial class BTNetwork_FORM : Form
     }
 
     /// <summary>
-    /// Bit test on the requested device type: if `wdt` holds both Local and Remote, `hasLocal` and
-    /// `hasRemote` both return true.
+    /// Bit test on the requested device types: if `deviceTypes` holds both Local and Remote,
+    /// `hasLocal` and `hasRemote` both return true.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     private bool hasLocal()
     {
-        return (this.wdt & EDeviceType.Local) == EDeviceType.Local;
+        return (this.deviceTypes & EDeviceType.Local) == EDeviceType.Local;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     private bool hasRemote()
     {
-        return (this.wdt & EDeviceType.Remote) == EDeviceType.Remote;
+        return (this.deviceTypes & EDeviceType.Remote) == EDeviceType.Remote;
     }
 
     /// <summary>
