@@ -8,7 +8,6 @@ namespace BlueScan
     using System.Windows.Forms;
     
     using System.Resources;
-    using BT = BlueDorvidor.Module1;
     using BlueDorvidor;
 
     public partial class BTDevice_FORM : Form
@@ -653,10 +652,10 @@ namespace BlueScan
 
         private unsafe string DevName()
         {
-            if (BT.IsEmpty(BT.GetDeviceName(dev)))
+            if (Module1.IsEmpty(Module1.GetDeviceName(dev)))
                 return rm.GetString("unnamed");
 
-            return new string(BT.GetChars(BT.GetDeviceName(dev)));
+            return new string(Module1.GetChars(Module1.GetDeviceName(dev)));
         }
 
         private void BTDevice_FORM_FormClosing(object sender, FormClosingEventArgs e)
@@ -693,7 +692,7 @@ namespace BlueScan
         private unsafe void BtnDeauthenticate_Click(object sender, EventArgs e)
         {
             if (MessageBox.Show(rm.GetString("DeauthMex"), this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
-                if (BT.RemoveDevice(dev))
+                if (Module1.RemoveDevice(dev))
                      InfoRefresh_Click(sender, e);
         }
 
@@ -784,9 +783,9 @@ namespace BlueScan
             {
                 switch (e.ItemIndex)
                 {
-                    case 4: imgFlag = BT.IsConnected((BTRemoteDevice*)dev); break;
-                    case 5: imgFlag = BT.IsRemembered((BTRemoteDevice*)dev); break;
-                    case 6: imgFlag = BT.IsAuthenticated((BTRemoteDevice*)dev); break;
+                    case 4: imgFlag = Module1.IsConnected((BTRemoteDevice*)dev); break;
+                    case 5: imgFlag = Module1.IsRemembered((BTRemoteDevice*)dev); break;
+                    case 6: imgFlag = Module1.IsAuthenticated((BTRemoteDevice*)dev); break;
                     default: break;
                 }
                 if (imgFlag)
@@ -843,7 +842,7 @@ namespace BlueScan
 
         private unsafe void setStatusCount()
         {
-            uint cnt = BT.Count(BT.GetServices(dev));
+            uint cnt = Module1.Count(Module1.GetServices(dev));
             string text;
             if (cnt == 1)
                 text = rm.GetString("ServicesCount_1");
@@ -883,7 +882,7 @@ namespace BlueScan
             setStatusText(false, "Ready");
             ServRefresh.Enabled = true;
             if (!(bool)e.Result)
-                MessageBox.Show(new string(BT.GetChars(err)), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(new string(Module1.GetChars(err)), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             else
                 RefreshServices();
         }
@@ -905,11 +904,11 @@ namespace BlueScan
                 }
                 int skip = ServColumn1.Width;
                 IntPtr handle = ListServ.Handle;
-                BT.SendMessageW((NativeWindowHandle*)handle.ToPointer(), LVM_SETCOLUMNWIDTH, 0u, (ushort)skip);
+                Module1.SendMessageW((NativeWindowHandle*)handle.ToPointer(), LVM_SETCOLUMNWIDTH, 0u, (ushort)skip);
                 if (v == View.Details)
                     SortIconHeaderServices();
 
-                BT.Listview_DoubleBuffer(ListServ);
+                Module1.Listview_DoubleBuffer(ListServ);
                 ListServ.EndUpdate();
                 Refresh();
             }
@@ -1013,7 +1012,7 @@ namespace BlueScan
         private void SortIconHeaderServices()
         {
             ServiceSorter Sort = SSort;
-            BT.ListView_SetHeaderSortImage(ListServ, Sort.ColNo, Sort.IsAscending);
+            Module1.ListView_SetHeaderSortImage(ListServ, Sort.ColNo, Sort.IsAscending);
         }
 
         private void ServMenu_Opening(object sender, CancelEventArgs e)
