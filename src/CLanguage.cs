@@ -113,16 +113,10 @@ public partial class CLanguage
 
 	public string DisplayName {
 		get {
-			string ret;
-
 			if ( CCurrentLanguage.isDefaultLanguage( code)) {
-				ret = string.Format( "(default: {0})", system.name);
-				GC.KeepAlive( this);
-				return ( ret);
+				return ( string.Format( "(default: {0})", system.name));
 			}
-			ret = string.Format( "{0} ({1})", name, code);
-			GC.KeepAlive( this);
-			return ( ret);
+			return ( string.Format( "{0} ({1})", name, code));
 		}
 	}
 	public override string ToString() {
@@ -134,16 +128,11 @@ public partial class CLanguage
 		string l_cod;
 
 		if ( ( l_c = obj as CLanguage) != null) {
-			bool l_ret = code.Equals( l_c.code);
-			GC.KeepAlive( this);
-			return ( l_ret);
+			return ( code.Equals( l_c.code));
 		}
 		if ( ( l_cod = obj as string) != null) {
-			bool l_ret = string.Equals( code, l_cod);
-			GC.KeepAlive( this);
-			return ( l_ret);
+			return ( string.Equals( code, l_cod));
 		}
-		GC.KeepAlive( this);
 		return ( false);
 	}
 

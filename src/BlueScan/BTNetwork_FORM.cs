@@ -12,7 +12,6 @@ using BlueDorvidor;
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
  
@@ -123,7 +122,7 @@ public partial class BTNetwork_FORM : Form
     /// optional service copy, fills the lists, then loads saved settings. If any step throws, the
     /// outer finally disposes the form through the base class.
     /// </summary>
-    public unsafe BTNetwork_FORM([MarshalAs(UnmanagedType.U1)] bool ChooseDevice, EDeviceType DeviceType, BTService* AService)
+    public unsafe BTNetwork_FORM(bool ChooseDevice, EDeviceType DeviceType, BTService* AService)
     : base()
     {
         // Taken first, outside the try, because the refresh handlers later ask this instance
@@ -379,7 +378,6 @@ public partial class BTNetwork_FORM : Form
     /// True while either background refresh is still running; this is the guard used by accept,
     /// cancel and form closing.
     /// </summary>
-    [return: MarshalAs(UnmanagedType.U1)]
     private bool isInquiry()
     {
         return this.LocalWork.IsBusy || this.RemoteWork.IsBusy;
@@ -389,13 +387,11 @@ public partial class BTNetwork_FORM : Form
     /// Bit test on the requested device types: if `deviceTypes` holds both Local and Remote,
     /// `hasLocal` and `hasRemote` both return true.
     /// </summary>
-    [return: MarshalAs(UnmanagedType.U1)]
     private bool hasLocal()
     {
         return (this.deviceTypes & EDeviceType.Local) == EDeviceType.Local;
     }
 
-    [return: MarshalAs(UnmanagedType.U1)]
     private bool hasRemote()
     {
         return (this.deviceTypes & EDeviceType.Remote) == EDeviceType.Remote;
@@ -538,7 +534,7 @@ public partial class BTNetwork_FORM : Form
     /// `Busy` picks image 0 (the red light) and otherwise image 1 (the green light). `Message` must
     /// be a resource key, because the label shows `rm.GetString(Message)`.
     /// </summary>
-    private void setStatusText([MarshalAs(UnmanagedType.U1)] bool Busy, string Message)
+    private void setStatusText(bool Busy, string Message)
     {
         this.StatusText.Image = this.StatusImg.Images[Busy ? 0 : 1];
         this.StatusText.Text = this.rm.GetString(Message);
@@ -1330,7 +1326,7 @@ public partial class BTNetwork_FORM : Form
     /// `disposing` true runs the full teardown, and false releases only the native objects. In both
     /// cases the base form is disposed in a finally, so it runs even if the teardown throws.
     /// </summary>
-    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected override void Dispose(bool disposing)
     {
         if (disposing)
         {

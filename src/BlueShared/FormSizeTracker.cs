@@ -2,7 +2,6 @@
 
 using System;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using BlueDorvidorGUI;
 
@@ -25,7 +24,7 @@ namespace BlueShared
 		/// <param Name="Form">La Form da gestire</param>
 		/// <param Name="Registry">Il registry nel quale salvare i dati</param>
 		/// <param Name="LoadFromRegistry">load the saved values from registry</param>
-		public FormSizeTracker( Form form, CRegKeyBT registry, [MarshalAs(UnmanagedType.U1)] bool loadFromRegistry) {
+		public FormSizeTracker( Form form, CRegKeyBT registry, bool loadFromRegistry) {
 			// attach all our events to the passed Form
 			// in order to track its state and update the
 			// registry when it changes.
@@ -37,9 +36,7 @@ namespace BlueShared
 				form.FormClosed		+= new FormClosedEventHandler( this.FORM_FormClosed);
 			}
 			if ( registry != null) {
-				string[] subkeys = new string[0];
-
-				this.regx = new CRegKeyBT( registry, subkeys);
+				this.regx = new CRegKeyBT( registry, new string[0]);
 			}
 			if ( loadFromRegistry) { if ( form != null) { if ( this.regx != null) { this.LoadFromRegx( form); } } }
 		}
@@ -49,13 +46,11 @@ namespace BlueShared
 			Form l_form;
 
 			if ( ( l_form = sender as Form) != null) { if ( l_form.WindowState == FormWindowState.Normal) { this.ws.X = l_form.Width; this.ws.Y = l_form.Height; } }
-			GC.KeepAlive( this);
 		}
 		private void FORM_LocationChanged( object sender, EventArgs e) {
 			Form l_form;
 
 			if ( ( l_form = sender as Form) != null) { if ( l_form.WindowState == FormWindowState.Normal) { this.wp.X = l_form.Left; this.wp.Y = l_form.Top; } }
-			GC.KeepAlive( this);
 		}
 		private void FORM_FormClosed( object sender, FormClosedEventArgs e) {
 			Form l_form;
@@ -65,7 +60,6 @@ namespace BlueShared
 			}
 		}
 
-		[return: MarshalAs(UnmanagedType.U1)]
 		private bool LoadFromRegx( Form form) {
 			this.ws.X = this.regx.getDWord( @"ww", -1);
 			if ( this.ws.X != -1) { form.Width = this.ws.X; }
@@ -84,7 +78,6 @@ namespace BlueShared
 			bool setSize		= ( ( this.ws.X == -1) && ( this.ws.Y == -1)) ? ( false) : ( true);
 			if ( setLocation)
 				form.StartPosition = FormStartPosition.Manual;
-			GC.KeepAlive( this);
 			return ( setLocation || setSize);
 		}
 
@@ -94,7 +87,6 @@ namespace BlueShared
 			this.regx.setDWord( @"wl", this.wp.X);
 			this.regx.setDWord( @"wt", this.wp.Y);
 			this.regx.setDWord( @"ws", (int)form.WindowState);
-			GC.KeepAlive( this);
 		}
 	}
 }

@@ -12,43 +12,29 @@ namespace BlueShared
 
 		public ResourceManagerHelper( string resourceRoot) {
 			this.rm = new ResourceManager( resourceRoot, Assembly.GetExecutingAssembly());
-			GC.KeepAlive( this);
 		}
 
 		public string GetString( string name) {
-			if ( string.IsNullOrEmpty( name)) { GC.KeepAlive( this); return ( string.Empty); }
-			string ret = rm.GetString( name);
-			GC.KeepAlive( this);
-			return ( ret);
+			if ( string.IsNullOrEmpty( name)) { return ( string.Empty); }
+			return ( rm.GetString( name));
 		}
 
 		public string CountString( uint count, string baseName) {
-			if ( string.IsNullOrEmpty( baseName)) { GC.KeepAlive( this); return ( string.Empty); }
+			if ( string.IsNullOrEmpty( baseName)) { return ( string.Empty); }
 			string suffix;
-			string name;
-			ValueType[] par;
-			string ret;
 
 			if ( count == 1) { suffix = @"_1"; } else { suffix = @"_X"; }
-			name = baseName + suffix;
-			par = new ValueType[] { count };
-			ret = string.Format( GetString( name), par);
-			GC.KeepAlive( this);
-			return ( ret);
+			return ( string.Format( GetString( baseName + suffix), count));
 		}
 
 		public string FormatMex( string Message, object[] Arguments) {
-			if ( string.IsNullOrEmpty( Message)) { GC.KeepAlive( this); return ( string.Empty); }
-			string ret = string.Format( rm.GetString( Message), Arguments);
-			GC.KeepAlive( this);
-			return ( ret);
+			if ( string.IsNullOrEmpty( Message)) { return ( string.Empty); }
+			return ( string.Format( rm.GetString( Message), Arguments));
 		}
 
 		public string FormatMex( string Message) {
-			if ( string.IsNullOrEmpty( Message)) { GC.KeepAlive( this); return ( string.Empty); }
-			string ret = rm.GetString( Message);
-			GC.KeepAlive( this);
-			return ( ret);
+			if ( string.IsNullOrEmpty( Message)) { return ( string.Empty); }
+			return ( rm.GetString( Message));
 		}
 
     }

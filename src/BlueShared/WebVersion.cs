@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using System.ComponentModel;
 using System.Windows.Forms;
 using BlueShared;
@@ -10,7 +9,7 @@ namespace BlueShared
 	{
 		private ResourceManagerHelper rm;
 
-		public static void Check( ResourceManagerHelper rmh, [MarshalAs(UnmanagedType.U1)] bool suppress) {
+		public static void Check( ResourceManagerHelper rmh, bool suppress) {
 			WebVersion myself;
 			BackgroundWorker worker;
 
@@ -18,7 +17,7 @@ namespace BlueShared
 			worker = new BackgroundWorker();
 			worker.DoWork += new DoWorkEventHandler( myself.WorkUpdate_DoWork);
 			worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler( myself.WorkUpdate_RunWorkerCompleted);
-			worker.RunWorkerAsync( (object)suppress);
+			worker.RunWorkerAsync( suppress);
 		}
 
 		private WebVersion( ResourceManagerHelper rmh) {
