@@ -87,13 +87,12 @@ public sealed class CDeviceResx
         ResourceManager rm = getResManager(UseSmallImages);
 
 		for (int i = 0; i < cod_images.Length; i++)
-			il.Images.Add((Image)rm.GetObject((string)cod_images[i]));
+			il.Images.Add((Image)rm.GetObject(cod_images[i]));
 	}
 
 	//--------------------------------------------------
 	public static unsafe string CODImageName(BTClassOfDevice * COD) {
-		int i = CODImageIndex(COD);
-		return cod_images[i];
+		return cod_images[CODImageIndex(COD)];
 	}
 
 	//--------------------------------------------------
@@ -205,17 +204,14 @@ public sealed class CDeviceResx
 
 	//--------------------------------------------------
 	private static ResourceManager getResManager(bool UseSmallImages) {
-		Assembly a;
 		if (UseSmallImages) {
 			if (res_small == null) {
-				a = Assembly.GetExecutingAssembly();
-				res_small = new ResourceManager("BlueScan.Bitmaps_SMALL", a);
+				res_small = new ResourceManager("BlueScan.Bitmaps_SMALL", Assembly.GetExecutingAssembly());
 			}
 			return res_small;
 		} else {
 			if (res_large == null) {
-				a = Assembly.GetExecutingAssembly();
-				res_large = new ResourceManager("BlueScan.Bitmaps_LARGE", a);
+				res_large = new ResourceManager("BlueScan.Bitmaps_LARGE", Assembly.GetExecutingAssembly());
 			}
 			return res_large;
 		}

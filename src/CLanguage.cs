@@ -55,10 +55,7 @@ public class CCurrentLanguage
 
 		l_args = new string[argc];
 		for ( int i = 0; i < argc; i += 1) {
-			string s;
-
-			s = new string( argv[i]);
-			l_args[i] = s;
+			l_args[i] = new string( argv[i]);
 		}
 		parseArgs( l_args);
 	}
@@ -77,19 +74,16 @@ public class CCurrentLanguage
 
 	private static CLanguage[] createCLanguageArray( bool includeDefault) {
 		CLanguage[] ret;
-		string lcode;
 		int i, j;
 
 		ret = new CLanguage[SUPPORTED_LANGUAGES.Length + ( includeDefault ? ( 1) : ( 0))];
 		j = 0;
 		if ( includeDefault) {
-			lcode = string.Empty;
-			ret[0] = new CLanguage( lcode);
+			ret[0] = new CLanguage( string.Empty);
 			j = 1;
 		}
 		for ( i = 0; i < SUPPORTED_LANGUAGES.Length; i += 1, j += 1) {
-			lcode = SUPPORTED_LANGUAGES[i];
-			ret[j] = new CLanguage( lcode);
+			ret[j] = new CLanguage( SUPPORTED_LANGUAGES[i]);
 		}
 		return ( ret);
 	}

@@ -17,10 +17,8 @@ public class ServiceSorter : AListviewSorter, IComparer {
 		int result;
 		int col = ColNo;
 
-		ListViewItem lx = (ListViewItem)x;
-		ListViewItem ly = (ListViewItem)y;
-		string xs = lx.SubItems[col].Text;
-		string ys = ly.SubItems[col].Text;
+		string xs = ((ListViewItem)x).SubItems[col].Text;
+		string ys = ((ListViewItem)y).SubItems[col].Text;
 
 		if (col == 3)	
 			result = Int32.Parse(xs) - Int32.Parse(ys);

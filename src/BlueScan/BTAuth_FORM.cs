@@ -290,7 +290,7 @@ namespace BlueScan {
 			if (PanDevice.BackgroundImage != null) {
 				Image img = PanDevice.BackgroundImage;
 
-                double proportion = (double)img.Width / (double)img.Height;
+                double proportion = (double)img.Width / img.Height;
 
 				int height = PanDevice.Height;
 				int width = (int) Math.Round(height * proportion);

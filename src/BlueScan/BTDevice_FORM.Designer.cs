@@ -100,14 +100,14 @@ namespace BlueScan
 
         private void DeleteManaged()
         {
-            IDisposable disposable = (object)rm as IDisposable;
+            IDisposable disposable = rm as IDisposable;
             if (disposable != null)
                 disposable.Dispose();
             if (img_y != null)
                 img_y.Dispose();
             if (img_n != null)
                 img_n.Dispose();
-            disposable = (object)SSort as IDisposable;
+            disposable = SSort as IDisposable;
             if (disposable != null)
                 disposable.Dispose();
         }
@@ -767,10 +767,8 @@ namespace BlueScan
             Image img = null;
             SolidBrush Solid;
             StringFormat StrFormat;
-            Rectangle rect_bak;
             bool imgFlag = false;
 
-            rect = e.Bounds;
             if (e.ColumnIndex == 0) // Leaves left border
             {
                 rect.X += 4;
@@ -802,7 +800,7 @@ namespace BlueScan
             StrFormat = new StringFormat();
             StrFormat.LineAlignment = StringAlignment.Center;
             text_brush = isSelected ? SystemBrushes.HighlightText : SystemBrushes.WindowText;
-            e.Graphics.DrawString(e.SubItem.Text, e.Item.Font, text_brush, (RectangleF)rect, StrFormat);
+            e.Graphics.DrawString(e.SubItem.Text, e.Item.Font, text_brush, rect, StrFormat);
             StrFormat.Dispose();
 
             if ((e.ColumnIndex == 1) && ((e.ItemState & ListViewItemStates.Focused) != 0))
@@ -811,13 +809,10 @@ namespace BlueScan
                 Color aColor;
                 Pen Dotted;
 
-                rect_bak = e.Item.Bounds;
-                rectX = rect_bak.X + 4;
-                rectY = rect_bak.Y;
-                rect_bak = e.Item.Bounds;
-                rectW = rect_bak.Width - 5;
-                rect_bak = e.Item.Bounds;
-                rectH = rect_bak.Height - 1;
+                rectX = e.Item.Bounds.X + 4;
+                rectY = e.Item.Bounds.Y;
+                rectW = e.Item.Bounds.Width - 5;
+                rectH = e.Item.Bounds.Height - 1;
                 aColor = Solid.Color;
                 Dotted = new Pen(Color.FromArgb(255 - aColor.R, 255 - aColor.G, 255 - aColor.B)); //opposite color
                 Dotted.DashStyle = global::System.Drawing.Drawing2D.DashStyle.Dot;
@@ -831,12 +826,7 @@ namespace BlueScan
 
         private void setStatusText(bool Busy, string Message)
         {
-            int i;
-            if (Busy)
-                i = 0;
-            else
-                i = 1;
-            StatusText.Image = StatusImg.Images[i];
+            StatusText.Image = StatusImg.Images[Busy ? 0 : 1];
             StatusText.Text = rm.GetString(Message);
         }
 
@@ -902,9 +892,7 @@ namespace BlueScan
                 {
                     ListServ.Columns.Remove(ServColumn4);
                 }
-                int skip = ServColumn1.Width;
-                IntPtr handle = ListServ.Handle;
-                Module1.SendMessageW((NativeWindowHandle*)handle.ToPointer(), LVM_SETCOLUMNWIDTH, 0u, (ushort)skip);
+                Module1.SendMessageW((NativeWindowHandle*)ListServ.Handle.ToPointer(), LVM_SETCOLUMNWIDTH, 0u, (ushort)ServColumn1.Width);
                 if (v == View.Details)
                     SortIconHeaderServices();
 
@@ -1011,8 +999,7 @@ namespace BlueScan
 
         private void SortIconHeaderServices()
         {
-            ServiceSorter Sort = SSort;
-            Module1.ListView_SetHeaderSortImage(ListServ, Sort.ColNo, Sort.IsAscending);
+            Module1.ListView_SetHeaderSortImage(ListServ, SSort.ColNo, SSort.IsAscending);
         }
 
         private void ServMenu_Opening(object sender, CancelEventArgs e)

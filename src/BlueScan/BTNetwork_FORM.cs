@@ -18,6 +18,7 @@ using System.Windows.Forms;
 public partial class BTNetwork_FORM : Form
 {
     private static string REGISTRY_KEY = "Software\\ExampleVendor\\BlueScan";
+    private const uint LVM_SETCOLUMNWIDTH = 0x101E;
 
     private System.Resources.ResourceManager rm;
     /// <summary>
@@ -123,7 +124,6 @@ public partial class BTNetwork_FORM : Form
     /// outer finally disposes the form through the base class.
     /// </summary>
     public unsafe BTNetwork_FORM(bool ChooseDevice, EDeviceType DeviceType, BTService* AService)
-    : base()
     {
         // Taken first, outside the try, because the refresh handlers later ask this instance
         // whether an inquiry is already running.
@@ -133,7 +133,7 @@ public partial class BTNetwork_FORM : Form
         var constructed = false;
         try
         {
-            this.rm = new System.Resources.ResourceManager("BlueScan" + ".BlueScan", System.Reflection.Assembly.GetExecutingAssembly());
+            this.rm = new System.Resources.ResourceManager("BlueScan.BlueScan", System.Reflection.Assembly.GetExecutingAssembly());
             this.InitializeComponent();
             // The Accept/Cancel toolbar only makes sense when the caller wants a device back.
             this.ToolUser.Visible = this.choose;
@@ -266,10 +266,9 @@ public partial class BTNetwork_FORM : Form
     {
         this.DeleteManaged();
         this.DeleteUnmanaged();
-        var container = this.components;
-        if (container != null)
+        if (this.components != null)
         {
-            container.Dispose();
+            this.components.Dispose();
         }
     }
 
@@ -301,42 +300,28 @@ public partial class BTNetwork_FORM : Form
     /// </summary>
     private void DeleteManaged()
     {
-        var resources = this.rm;
-        if (resources != null)
+        var disposableResources = this.rm as System.IDisposable;
+        if (disposableResources != null)
         {
-            var disposableResources = resources as System.IDisposable;
-            if (disposableResources != null)
-            {
-                disposableResources.Dispose();
-            }
+            disposableResources.Dispose();
         }
-        var imageYes = this.img_y;
-        if (imageYes != null)
+        if (this.img_y != null)
         {
-            imageYes.Dispose();
+            this.img_y.Dispose();
         }
-        var imageNo = this.img_n;
-        if (imageNo != null)
+        if (this.img_n != null)
         {
-            imageNo.Dispose();
+            this.img_n.Dispose();
         }
-        var localSorter = this.LSort;
-        if (localSorter != null)
+        var disposableLocal = this.LSort as System.IDisposable;
+        if (disposableLocal != null)
         {
-            var disposableLocal = localSorter as System.IDisposable;
-            if (disposableLocal != null)
-            {
-                disposableLocal.Dispose();
-            }
+            disposableLocal.Dispose();
         }
-        var remoteSorter = this.RSort;
-        if (remoteSorter != null)
+        var disposableRemote = this.RSort as System.IDisposable;
+        if (disposableRemote != null)
         {
-            var disposableRemote = remoteSorter as System.IDisposable;
-            if (disposableRemote != null)
-            {
-                disposableRemote.Dispose();
-            }
+            disposableRemote.Dispose();
         }
     }
 
@@ -347,29 +332,25 @@ public partial class BTNetwork_FORM : Form
     /// </summary>
     private unsafe void DeleteUnmanaged()
     {
-        var errorBuffer = this.err;
-        if (errorBuffer != null)
+        if (this.err != null)
         {
-            Module1.ErrorBuffer_Destroy(errorBuffer);
-            Module1.delete(errorBuffer);
+            Module1.ErrorBuffer_Destroy(this.err);
+            Module1.delete(this.err);
             this.err = null;
         }
-        var localList = this.DevLoc;
-        if (localList != null)
+        if (this.DevLoc != null)
         {
-            Module1.NativeDeviceList_Delete(localList, 1u);
+            Module1.NativeDeviceList_Delete(this.DevLoc, 1u);
             this.DevLoc = null;
         }
-        var remoteList = this.DevRem;
-        if (remoteList != null)
+        if (this.DevRem != null)
         {
-            Module1.NativeRemoteDeviceList_Delete(remoteList, 1u);
+            Module1.NativeRemoteDeviceList_Delete(this.DevRem, 1u);
             this.DevRem = null;
         }
-        var ownService = this.service;
-        if (ownService != null)
+        if (this.service != null)
         {
-            Module1.BTService_Delete(ownService, 1u);
+            Module1.BTService_Delete(this.service, 1u);
             this.service = null;
         }
     }
@@ -402,14 +383,12 @@ public partial class BTNetwork_FORM : Form
     /// </summary>
     private void SortIconHeaderLocal()
     {
-        var sorter = this.LSort;
-        Module1.ListView_SetHeaderSortImage(this.ListLocal, sorter.ColNo, sorter.IsAscending);
+        Module1.ListView_SetHeaderSortImage(this.ListLocal, this.LSort.ColNo, this.LSort.IsAscending);
     }
 
     private void SortIconHeaderRemote()
     {
-        var sorter = this.RSort;
-        Module1.ListView_SetHeaderSortImage(this.ListRemote, sorter.ColNo, sorter.IsAscending);
+        Module1.ListView_SetHeaderSortImage(this.ListRemote, this.RSort.ColNo, this.RSort.IsAscending);
     }
 
     /// <summary>
@@ -418,10 +397,9 @@ public partial class BTNetwork_FORM : Form
     /// </summary>
     private unsafe void SelectedDeviceInfo()
     {
-        var device = this.Sel;
-        if (device != null)
+        if (this.Sel != null)
         {
-            new BTDevice_FORM(device, EDeviceInfo.All).ShowDialog(this);
+            new BTDevice_FORM(this.Sel, EDeviceInfo.All).ShowDialog(this);
         }
     }
 
@@ -451,9 +429,7 @@ public partial class BTNetwork_FORM : Form
             }
             // The first column's current width is sent to the native list control as a 16-bit
             // value; the `(ushort)` cast keeps only the low 16 bits of the width.
-            var columnWidth = this.LocalColumn1.Width;
-            var handle = this.ListLocal.Handle;
-            Module1.SendMessageW((NativeWindowHandle*)handle.ToPointer(), 4126u, 0u, (ushort)columnWidth);
+            Module1.SendMessageW((NativeWindowHandle*)this.ListLocal.Handle.ToPointer(), LVM_SETCOLUMNWIDTH, 0u, (ushort)this.LocalColumn1.Width);
             // The header and its sort arrow are only visible in Details, so the arrow is only
             // reapplied there.
             if (v == View.Details)
@@ -488,9 +464,7 @@ public partial class BTNetwork_FORM : Form
             {
                 this.ListRemote.Columns.Remove(this.RemoteColumn7);
             }
-            var columnWidth = this.RemoteColumn1.Width;
-            var handle = this.ListRemote.Handle;
-            Module1.SendMessageW((NativeWindowHandle*)handle.ToPointer(), 4126u, 0u, (ushort)columnWidth);
+            Module1.SendMessageW((NativeWindowHandle*)this.ListRemote.Handle.ToPointer(), LVM_SETCOLUMNWIDTH, 0u, (ushort)this.RemoteColumn1.Width);
             if (v == View.Details)
             {
                 this.SortIconHeaderRemote();
@@ -511,10 +485,8 @@ public partial class BTNetwork_FORM : Form
         columns[3] = "";
         columns[4] = "";
         columns[5] = "";
-        var lastSeen = Module1.toDateTime(Module1.BTRemoteDevice_GetLastSeen(Device));
-        columns[6] = lastSeen.ToString();
-        var item = this.NewLVI(columns, (BTDevice*)Device);
-        this.ListRemote.Items.Add(item);
+        columns[6] = Module1.toDateTime(Module1.BTRemoteDevice_GetLastSeen(Device)).ToString();
+        this.ListRemote.Items.Add(this.NewLVI(columns, (BTDevice*)Device));
     }
 
     /// <summary>
@@ -524,10 +496,8 @@ public partial class BTNetwork_FORM : Form
     private unsafe void AddDeviceList(BTLocalDevice* Device)
     {
         var columns = new string[4];
-        var classOfDevice = Module1.BTLocalDevice_GetClassOfDevice(Device);
-        columns[3] = "0x" + classOfDevice.ToString("X8");
-        var item = this.NewLVI(columns, (BTDevice*)Device);
-        this.ListLocal.Items.Add(item);
+        columns[3] = "0x" + Module1.BTLocalDevice_GetClassOfDevice(Device).ToString("X8");
+        this.ListLocal.Items.Add(this.NewLVI(columns, (BTDevice*)Device));
     }
 
     /// <summary>
@@ -550,8 +520,7 @@ public partial class BTNetwork_FORM : Form
         {
             if (selectedTab == this.PageLocal)
             {
-                var localList = this.DevLoc;
-                var count = localList != null ? Module1.NativeDeviceList_Count(localList) : 0u;
+                var count = this.DevLoc != null ? Module1.NativeDeviceList_Count(this.DevLoc) : 0u;
                 // Only a count of exactly 1 uses the singular key; 0 and 2 or more use the "_X"
                 // format, for example 3 is formatted into the "DeviceLocCount_X" string.
                 var key = count == 1u ? "DeviceLocCount_1" : "DeviceLocCount_X";
@@ -559,8 +528,7 @@ public partial class BTNetwork_FORM : Form
             }
             else
             {
-                var remoteList = this.DevRem;
-                var count = remoteList != null ? Module1.NativeRemoteDeviceList_Count(remoteList) : 0u;
+                var count = this.DevRem != null ? Module1.NativeRemoteDeviceList_Count(this.DevRem) : 0u;
                 var key = count == 1u ? "DeviceRemCount_1" : "DeviceRemCount_X";
                 this.StatusCount.Text = String.Format(this.rm.GetString(key), count);
             }
@@ -1199,8 +1167,7 @@ public partial class BTNetwork_FORM : Form
         {
             if (this.service != null)
             {
-                var selected = this.Sel;
-                if (selected != null && Module1.BTDevice_IsSupported(selected) != 0u)
+                if (this.Sel != null && Module1.BTDevice_IsSupported(this.Sel) != 0u)
                 {
                     this.BtnAccept_Click(sender, e);
                 }
@@ -1269,11 +1236,9 @@ public partial class BTNetwork_FORM : Form
     /// </summary>
     private unsafe void DeviceMenuCopyInt_Click(object sender, EventArgs e)
     {
-        var selected = this.Sel;
-        if (selected != null)
+        if (this.Sel != null)
         {
-            var text = Module1.BTAddress_ToUInt64(Module1.BTDevice_GetAddress(selected)).ToString("D");
-            this.setClipboard(text);
+            this.setClipboard(Module1.BTAddress_ToUInt64(Module1.BTDevice_GetAddress(this.Sel)).ToString("D"));
         }
     }
 
@@ -1283,11 +1248,9 @@ public partial class BTNetwork_FORM : Form
     /// </summary>
     private unsafe void DeviceMenuCopyHex_Click(object sender, EventArgs e)
     {
-        var selected = this.Sel;
-        if (selected != null)
+        if (this.Sel != null)
         {
-            var text = "0x" + Module1.BTAddress_ToUInt64(Module1.BTDevice_GetAddress(selected)).ToString("X12");
-            this.setClipboard(text);
+            this.setClipboard("0x" + Module1.BTAddress_ToUInt64(Module1.BTDevice_GetAddress(this.Sel)).ToString("X12"));
         }
     }
 
@@ -1452,10 +1415,9 @@ public partial class BTNetwork_FORM : Form
     /// </summary>
     private unsafe void DeviceMenuCopyStr_Click(object sender, EventArgs e)
     {
-        var selected = this.Sel;
-        if (selected != null)
+        if (this.Sel != null)
         {
-            this.setClipboard(Module1.BTAddress_ToString(Module1.BTDevice_GetAddress(selected)));
+            this.setClipboard(Module1.BTAddress_ToString(Module1.BTDevice_GetAddress(this.Sel)));
         }
     }
 

@@ -9,8 +9,7 @@ namespace BlueScan {
         }
         public virtual unsafe IntPtr Handle {
             get {
-                IntPtr p = new IntPtr(h);
-                return p;
+                return new IntPtr(h);
             }
         }
     }
